@@ -28,6 +28,7 @@ namespace Interpreter.Tests
 		[InlineData("2*-3", -6)]
 		[InlineData(" 1.5 +\t2 ", 3.5)]
 		[InlineData("1/0", double.PositiveInfinity)]
+		[InlineData("0x1F+1", 32)]
 		public void EvaluatesByTheGrammarsRules(string source, double value)
 		{
 			Assert.Equal(value, parser.Parse(source).Evalf());

@@ -116,7 +116,7 @@ namespace com.calitha.goldparser
 				case 9 :                // Number
 					return new Const(Convert.ToDouble(token.Text));
 				case 10 :               // Hex
-					return new Const(Convert.ToDouble(token.Text));
+					return new Const(Convert.ToInt64(token.Text, 16));
 				case 11 :
 					return null;
 				case 12 :
