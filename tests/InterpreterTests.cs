@@ -50,5 +50,11 @@ namespace Interpreter.Tests
 				Assert.Equal(3.5, new MyParser(stream).Parse("7/2").Evalf());
 			}
 		}
+
+		[Fact]
+		public void ParserMadeFromTheEmbeddedTable()
+		{
+			Assert.Equal(3, new MyParser("Interpreter.Grammar", "parser").Parse("1+2").Evalf());
+		}
 	}
 }
