@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using com.calitha.goldparser;
 using Xunit;
@@ -32,6 +33,21 @@ namespace Interpreter.Tests
 		public void EvaluatesByTheGrammarsRules(string source, double value)
 		{
 			Assert.Equal(value, parser.Parse(source).Evalf());
+		}
+
+		[Fact]
+		public void ReadsTheDecimalPointUnderACommaCulture()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
+			try
+			{
+				Assert.Equal(3.5, parser.Parse("1.5+2").Evalf());
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		[Theory]

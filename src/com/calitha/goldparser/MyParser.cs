@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using com.calitha.goldparser;
@@ -114,7 +115,7 @@ namespace com.calitha.goldparser
 				case 8 :
 					return null;
 				case 9 :                // Number
-					return new Const(Convert.ToDouble(token.Text));
+					return new Const(Convert.ToDouble(token.Text, CultureInfo.InvariantCulture));
 				case 10 :               // Hex
 					return new Const(Convert.ToInt64(token.Text, 16));
 				case 11 :
