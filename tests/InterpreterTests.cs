@@ -17,7 +17,7 @@ namespace Interpreter.Tests
 			Console.SetIn(new StringReader("2+3*4\n2+\n\n5\n"));
 			Console.SetOut(output);
 			typeof(MyParser).Assembly.EntryPoint.Invoke(null, new object[] {new string[0]});
-			Assert.Equal(">14\n>Произошла ошибка компиляции\n>Произошла ошибка компиляции\n",
+			Assert.Equal(">14\n>Произошла ошибка компиляции\n>",
 				output.ToString().Replace("\r", ""));
 		}
 

@@ -9,8 +9,7 @@ namespace Interpreter
 		[STAThread]
 		static void Main(string[] args)
 		{
-			// ReadLine returns null at end of input, which ends the session; otherwise the loop
-			// ends after an empty line.
+			// ReadLine returns null at end of input; that or an empty line ends the session.
 			MyParser p = new MyParser("parser.cgt");
 			string s = "";
 			TreeNode tr = null;
@@ -18,7 +17,7 @@ namespace Interpreter
 			{
 				Console.Write(">");
 				s = Console.ReadLine();
-				if (s == null)
+				if (s == null || s == "")
 					break;
 				tr = p.Parse(s);
 				if (tr != null)
