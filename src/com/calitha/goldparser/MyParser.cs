@@ -68,7 +68,7 @@ namespace com.calitha.goldparser
 			NonterminalToken token = parser.Parse(source);
 			if(token!=null)
 			{
-				return (TreeNode)((Token)token).UserObject; 
+				return (TreeNode)token.UserObject; 
 			}
 			return null;
 			
@@ -78,7 +78,7 @@ namespace com.calitha.goldparser
 		{
 			try
 			{
-				((Token)args.Token).UserObject = this.CreateObject(args.Token);
+				args.Token.UserObject = this.CreateObject(args.Token);
 			}
 			catch(Exception)
 			{
@@ -136,7 +136,7 @@ namespace com.calitha.goldparser
 		{
 			try
 			{
-				((Token)args.Token).UserObject = CreateObject(args.Token);
+				args.Token.UserObject = CreateObject(args.Token);
 			}
 			catch(Exception)
 			{
